@@ -1,5 +1,3 @@
-using Develop.Configs;
-
 namespace CyviLix.PSG.Runtime.AudioPlayerSystem
 {
     /// <summary>

@@ -3,6 +3,7 @@ using CyviLix.PSG.Runtime.AudioMixerSystem;
 using CyviLix.PSG.Runtime.AudioPlayerSystem;
 using CyviLix.PSG.Runtime.Initializers;
 using CyviLix.PSG.Runtime.Meta.PlayerProgress;
+using CyviLix.PSG.Runtime.Meta.Systems.Gold;
 using CyviLix.PSG.Runtime.Utilities;
 using UnityEngine;
 using VContainer.Unity;

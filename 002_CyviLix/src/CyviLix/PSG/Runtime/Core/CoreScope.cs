@@ -5,6 +5,7 @@ using Cysharp.Threading.Tasks;
 using MoreMountains.TopDownEngine;
 using CyviLix.PSG.Runtime.Core.SessionController;
 using CyviLix.PSG.Runtime.Utilities;
+using F;
 
 namespace CyviLix.PSG.Runtime.Core
 {

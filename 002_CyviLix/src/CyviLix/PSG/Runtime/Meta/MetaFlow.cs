@@ -1,7 +1,6 @@
 using CyviLix.PSG.Runtime.Events;
 using CyviLix.PSG.Runtime.Spawners;
 using CyviLix.PSG.Runtime.UI;
-using CyviLix.PSG.Runtime.UI.Widgets;
 using CyviLix.PSG.Runtime.Utilities;
 using Cysharp.Threading.Tasks;
 using UnityEngine;

@@ -1,5 +1,5 @@
 using CyviLix.PSG.Runtime.UI;
-using CyviLix.PSG.Runtime.UI.Containers;
+using F;
 using MoreMountains.TopDownEngine;
 using UnityEngine;
 using VContainer;

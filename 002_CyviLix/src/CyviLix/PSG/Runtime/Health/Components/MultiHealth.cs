@@ -5,7 +5,6 @@ using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
 using MoreMountains.TopDownEngine;
 using CyviLix.PSG.Runtime.Events;
-using CyviLix.PSG.Runtime.Handlers;
 using UnityEngine;
 using VContainer;
 

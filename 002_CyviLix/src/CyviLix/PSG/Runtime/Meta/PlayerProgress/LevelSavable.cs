@@ -1,3 +1,4 @@
+using CyviLix.PSG.Runtime.Meta.Systems.LevelSystem;
 using Newtonsoft.Json;
 
 namespace CyviLix.PSG.Runtime.Meta.PlayerProgress

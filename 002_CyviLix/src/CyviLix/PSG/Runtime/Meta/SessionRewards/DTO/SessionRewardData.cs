@@ -1,5 +1,4 @@
 using System;
-using CyviLix.PSG.Runtime.Meta.Level.DTO;
 using CyviLix.PSG.Runtime;
 using UnityEngine;
 
