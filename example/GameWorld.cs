@@ -157,7 +157,7 @@ public static class GameWorld
         return entry;
     }
 
-    private static T Set<T>(T target, params (string Name, object Value)[] fields)
+    public static T Set<T>(T target, params (string Name, object Value)[] fields)
     {
         foreach (var (name, value) in fields)
             EngineHost.SetField(target, name, value);

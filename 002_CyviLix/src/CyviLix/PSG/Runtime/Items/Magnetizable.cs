@@ -27,6 +27,8 @@ namespace CyviLix.PSG.Runtime.Items
         {
             // Optional: Cache Rigidbody if using physics movement
             rigidbody = MoreMountains.Feedbacks.MMFeedbackStaticMethods.MMFGetComponentNoAlloc<Rigidbody>(gameObject);
+            // The first pull starts from the initial speed.
+            currentSpeed = PullSpeed;
         }
 
         protected virtual void FixedUpdate()

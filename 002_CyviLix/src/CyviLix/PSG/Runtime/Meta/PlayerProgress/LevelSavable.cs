@@ -13,24 +13,30 @@ namespace CyviLix.PSG.Runtime.Meta.PlayerProgress
 		}
 
 		/// <summary>
-		/// These property names must stay equal to the cases in Load. Otherwise a saved value is
-		/// skipped when it is read back.
+		/// Writes a nested object such as {"level": 3, "exp": 5} under the property name SaveManager
+		/// gives it. These property names must stay equal to the cases in Load. Otherwise a saved
+		/// value is skipped when it is read back.
 		/// </summary>
 		public void Save(JsonWriter writer)
 		{
+			writer.WriteStartObject();
 			writer.WritePropertyName("level");
 			writer.WriteValue(_level.CurrentLevel.Value);
 			
 			writer.WritePropertyName("exp");
 			writer.WriteValue(_level.CurrentExp.Value);
+			writer.WriteEndObject();
 		}
 
 		public void Load(JsonReader reader)
 		{
-			// The loop reads until the reader runs out of tokens. A property it does not recognise
-			// is skipped.
+			// Reads until the closing brace of its own object so the outer reader resumes on the next
+			// savable. A property it does not recognise is skipped.
 			while (reader.Read())
 			{
+				if (reader.TokenType == JsonToken.EndObject)
+					break;
+
 				if (reader.TokenType == JsonToken.PropertyName)
 				{
 					switch (reader.Value.ToString())

@@ -53,8 +53,9 @@ namespace CyviLix.PSG.Runtime.Stats.Components
 
         private void UpdateHealth(float health)
         {
-            // Health takes priority; MultiHealth is updated only when no Health is present.
-            if (_health != null)
+            // A MultiHealth is also a Health, so a character with one has its segment updated instead
+            // of the base health value.
+            if (_health != null && _multiHealth == null)
             {
                 _health.SetHealth(health);
                 _health.MaximumHealth = CharacterStatsRuntime.MaxHealth;
