@@ -26,6 +26,8 @@ using UnityEngine.UI;
 public static class GameWorld
 {
     public const string PlayerId = "Player1";
+    public const int ItemLayer = 8;
+    public const int ResourceLayer = 9;
 
     public static string Scene { get; private set; }
     public static LevelManager LevelManager { get; private set; }
@@ -71,9 +73,9 @@ public static class GameWorld
         {
             Segment(SharedConstants.Health.ArmorId, 1, 50f), Segment(SharedConstants.Health.HealthId, 2, 100f)
         }));
-        player.AddComponent<CharacterFindNearbyResource>();
+        Set(player.AddComponent<CharacterFindNearbyResource>(), ("resourceLayer", (LayerMask)(1 << ResourceLayer)));
         player.AddComponent<CharacterAutoResourceWeapon>();
-        player.AddComponent<CharacterItemMagnet>();
+        Set(player.AddComponent<CharacterItemMagnet>(), ("magnetLayer", (LayerMask)(1 << ItemLayer)));
 
         var spawner = new GameObject("EnemySpawner");
         spawner.transform.SetParent(player.transform);
