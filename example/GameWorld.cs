@@ -43,6 +43,7 @@ public static class GameWorld
     /// <summary>Registers the scenes and builds the prefabs and the bootstrap object of a fresh world.</summary>
     public static GameObject Start()
     {
+        Scene = null;
         var enemy = EngineHost.Prefab("Enemy");
         enemy.AddComponent<Character>();
         Set(enemy.AddComponent<MoreMountains.TopDownEngine.Health>(), ("InitialHealth", 20f), ("MaximumHealth", 20f));
