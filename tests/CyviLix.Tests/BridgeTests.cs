@@ -1,5 +1,7 @@
 using CyviLix.PSG.Runtime.Health.Components;
 using CyviLix.PSG.Runtime.Stats.Components;
+using CyviLix.PSG.Runtime.Stats.Modifiers;
+using StatType = CyviLix.PSG.Runtime.Relics.Configs.StatModifierData.StatType;
 using Xunit;
 
 namespace CyviLix.Tests
@@ -13,9 +15,14 @@ namespace CyviLix.Tests
             Run(1f);
             var player = GameWorld.Player;
 
-            player.GetComponent<CharacterBridge>().CharacterStatsRuntime.ApplyDamage(30f);
+            var stats = player.GetComponent<CharacterBridge>().CharacterStatsRuntime;
+            stats.ApplyDamage(30f);
 
-            Assert.Equal(70f, player.GetComponent<MultiHealth>().GetSegmentCurrentHealth("health"));
+            var health = player.GetComponent<MultiHealth>();
+            Assert.Equal(70f, health.GetSegmentCurrentHealth("health"));
+
+            stats.BuffService.AddModifier(StatModifier.Additive("vigor", StatType.MaxHealth, 50f));
+            Assert.Equal(150f, health.GetSegmentMaxHealth("health"));
         }
     }
 }

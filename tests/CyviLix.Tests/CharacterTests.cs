@@ -111,6 +111,16 @@ namespace CyviLix.Tests
             Run(1f);
             Assert.Equal(22.5f, stats.Damage, 3);
             Assert.False(buffs.HasModifier("rage"));
+
+            // A refreshed timed buff lasts its new duration; an expiring null-Id buff takes only itself.
+            buffs.AddModifier(StatModifier.Additive(null, Stat.Damage, 1f));
+            buffs.AddModifier(StatModifier.Additive(null, Stat.Damage, 2f, duration: 1f));
+            buffs.AddModifier(StatModifier.Additive("haste", Stat.MoveSpeed, 1f, duration: 1f));
+            Run(0.5f);
+            buffs.AddModifier(StatModifier.Additive("haste", Stat.MoveSpeed, 1f, duration: 1f));
+            Run(0.8f);
+            Assert.True(buffs.HasModifier("haste"));
+            Assert.Equal(16f * 1.5f, stats.Damage, 3);
         }
 
         [Fact]

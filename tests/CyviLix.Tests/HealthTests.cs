@@ -84,6 +84,8 @@ namespace CyviLix.Tests
             Hit(health, 30f);
             Assert.Equal(10f, master.CurrentHealth);
             Assert.Equal((50f, 100f), Segments(health));
+            health.ReceiveHealth("health", 5f, null);
+            Assert.Equal(15f, master.CurrentHealth);
 
             Hit(health, 15f);
             Assert.Equal(0f, master.CurrentHealth);

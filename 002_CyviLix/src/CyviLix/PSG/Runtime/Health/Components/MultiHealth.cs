@@ -267,7 +267,7 @@ namespace CyviLix.PSG.Runtime.Health.Components
             
             if (MasterHealth != null)
             {
-                MasterHealth.SetHealth(Mathf.Min(CurrentHealth + health, MaximumHealth));
+                MasterHealth.SetHealth(Mathf.Min(MasterHealth.CurrentHealth + health, MasterHealth.MaximumHealth));
             }
             else
             {

@@ -72,6 +72,8 @@ namespace CyviLix.PSG.Runtime.Stats.Components
 
         private void UpdateStats()
         {
+            // A changed MaxHealth reaches the health component's maximum.
+            UpdateHealth(CharacterStatsRuntime.CurrentHealth);
         }
     }
 }

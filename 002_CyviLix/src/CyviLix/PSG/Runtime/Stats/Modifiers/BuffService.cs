@@ -102,10 +102,10 @@ namespace CyviLix.PSG.Runtime.Stats.Modifiers
             };
 
             _activeTimers.Add(timer);
-            CoroutineRunner.StartCoroutine(TimerCoroutine(timer));
+            CoroutineRunner.StartCoroutine(TimerCoroutine(timer, modifier));
         }
 
-        private IEnumerator TimerCoroutine(ActiveTimer timer)
+        private IEnumerator TimerCoroutine(ActiveTimer timer, StatModifier modifier)
         {
             // Uses scaled deltaTime, so the buff pauses while timeScale is 0.
             while (timer.RemainingTime > 0)
@@ -114,9 +114,10 @@ namespace CyviLix.PSG.Runtime.Stats.Modifiers
                 yield return null;
             }
 
-            // Removal is by Id, so every modifier sharing this Id goes.
-            RemoveModifier(timer.ModifierId);
-            _activeTimers.Remove(timer);
+            // Only this timer's own modifier goes, so a modifier refreshed under the same Id, one
+            // with a null Id, or one added after a clear is not cut short by an older timer.
+            if (_activeTimers.Remove(timer) && _modifiers.Remove(modifier))
+                OnModifiersChanged?.Invoke();
         }
 
         public IReadOnlyList<StatModifier> GetActiveModifiers() => _modifiers.AsReadOnly();
