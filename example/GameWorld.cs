@@ -151,7 +151,7 @@ public static class GameWorld
             ("DisplayTotal", true), ("PercentageText", bar.AddComponent<TMP_Text>()));
     }
 
-    private static HealthSegment Segment(string id, int sort, float health) =>
+    public static HealthSegment Segment(string id, int sort, float health) =>
         Set(new HealthSegment(), ("Id", id), ("Sort", sort), ("MaxHealth", health), ("CurrentHealth", health), ("InitialHealth", health));
 
     private static T Sound<T>(T entry) where T : AudioLibrary.SoundEntry

@@ -25,9 +25,6 @@ namespace CyviLix.Tests
             return spawned;
         }
 
-        internal static HealthSegment Segment(string id, int sort, float health) =>
-            GameWorld.Set(new HealthSegment(), ("Id", id), ("Sort", sort), ("MaxHealth", health), ("CurrentHealth", health), ("InitialHealth", health));
-
         private static TimedSpawner ChildSpawner(GameObject parent)
         {
             var spawner = new GameObject("Spawner");
@@ -53,7 +50,7 @@ namespace CyviLix.Tests
             var hero = Spawn("Hero", Character.CharacterTypes.Player, p =>
             {
                 GameWorld.Set(p.AddComponent<CharacterBridge>(), ("CharacterConfig", Config(80f)));
-                GameWorld.Set(p.AddComponent<MultiHealth>(), ("healthSegments", new[] { Segment("armor", 1, 50f), Segment("health", 2, 10f) }));
+                GameWorld.Set(p.AddComponent<MultiHealth>(), ("healthSegments", new[] { GameWorld.Segment("armor", 1, 50f), GameWorld.Segment("health", 2, 10f) }));
                 ChildSpawner(p);
             });
             var grunt = Spawn("Grunt", Character.CharacterTypes.AI, p =>

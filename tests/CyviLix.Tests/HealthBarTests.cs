@@ -45,7 +45,7 @@ namespace CyviLix.Tests
                 return GameWorld.Set(new MultiHealthBar.HealthBarSegment(), ("Id", id), ("HealthBar", go.AddComponent<MMHealthBar>()));
             }).ToArray();
             GameWorld.Set(prefab.AddComponent<MultiHealthBar>(), ("_healthBarSegments", bars));
-            GameWorld.Set(prefab.AddComponent<MultiHealth>(), ("healthSegments", new[] { Segment("armor", 1, 50f), Segment("health", 2, 100f) }));
+            GameWorld.Set(prefab.AddComponent<MultiHealth>(), ("healthSegments", new[] { GameWorld.Segment("armor", 1, 50f), GameWorld.Segment("health", 2, 100f) }));
 
             GameWorld.Start();
             Run(1f);
@@ -55,9 +55,6 @@ namespace CyviLix.Tests
 
             Assert.Equal(new[] { 0f, 0.9f }, brute.GetComponentsInChildren<MMHealthBar>().Select(b => b.BarProgress));
         }
-
-        private static HealthSegment Segment(string id, int sort, float health) => GameWorld.Set(new HealthSegment(),
-            ("Id", id), ("Sort", sort), ("MaxHealth", health), ("CurrentHealth", health), ("InitialHealth", health));
 
         [Fact]
         public void CustomInstanceThrowsWhenTheSceneHasAPlainGuiManager()

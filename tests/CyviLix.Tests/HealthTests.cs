@@ -28,7 +28,7 @@ namespace CyviLix.Tests
             GameWorld.Start();
             Run(1f);
             var health = CharacterTests.Spawn("Knight", Character.CharacterTypes.AI, p => GameWorld.Set(p.AddComponent<MultiHealth>(),
-                ("healthSegments", new[] { CharacterTests.Segment("health", 2, 100f), CharacterTests.Segment("armor", 1, 50f) })))
+                ("healthSegments", new[] { GameWorld.Segment("health", 2, 100f), GameWorld.Segment("armor", 1, 50f) })))
                 .GetComponent<MultiHealth>();
 
             Hit(health, 70f);
