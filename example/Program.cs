@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using CyviLix.PSG.Runtime.Health.Components;
 using CyviLix.PSG.Runtime.Spawners;
+using CyviLix.PSG.Runtime.Stats.Components;
 using MoreMountains.TopDownEngine;
 using UnityEngine;
 using SharedConstants = _Project.Develop.CompanyName.PSG.Shared.SharedConstants;
@@ -45,6 +46,8 @@ static void Report()
 {
     var player = GameWorld.Player;
     var health = player.GetComponent<MultiHealth>();
+    var stats = player.GetComponent<CharacterBridge>().CharacterStatsRuntime;
+    Debug.Log($"[HOST] player stats: max health {stats.MaxHealth}, damage {stats.Damage}, move speed {stats.MoveSpeed}");
     Debug.Log($"[HOST] player {player.name}: armor {health.GetSegmentCurrentHealth(SharedConstants.Health.ArmorId)}/"
               + $"{health.GetSegmentMaxHealth(SharedConstants.Health.ArmorId)}, health "
               + $"{health.GetSegmentCurrentHealth(SharedConstants.Health.HealthId)}/{health.GetSegmentMaxHealth(SharedConstants.Health.HealthId)}");

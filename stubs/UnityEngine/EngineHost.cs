@@ -247,7 +247,7 @@ namespace UnityEngine
             for (var type = from.GetType(); type != typeof(MonoBehaviour) && type != typeof(Behaviour)
                      && type != typeof(Component) && type != typeof(object); type = type.BaseType)
                 foreach (var field in type.GetFields(Members))
-                    if (!field.IsInitOnly && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField)))
+                    if (!field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute)) && (field.IsPublic || field.IsDefined(typeof(SerializeField)))
                         && CloneValue(field.GetValue(from), map, out var value))
                         field.SetValue(to, value);
         }
@@ -279,7 +279,7 @@ namespace UnityEngine
                 case IEnumerable:
                     return false;
             }
-            if (!value.GetType().IsSerializable)
+            if (!value.GetType().IsDefined(typeof(SerializableAttribute), false))
                 return false;
             copy = Activator.CreateInstance(value.GetType(), true);
             CopyFields(value, copy, map);

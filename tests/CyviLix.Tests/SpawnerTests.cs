@@ -17,7 +17,7 @@ namespace CyviLix.Tests
 
         public SpawnerTests() => MMEventManager.AddListener(this);
 
-        public void OnMMEvent(TopDownEngineEvent e) => _spawned.Add(e.OriginCharacter);
+        void MMEventListener<TopDownEngineEvent>.OnMMEvent(TopDownEngineEvent e) => _spawned.Add(e.OriginCharacter);
 
         public new void Dispose()
         {
