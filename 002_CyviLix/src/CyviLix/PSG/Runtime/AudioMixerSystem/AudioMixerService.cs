@@ -25,9 +25,12 @@ namespace CyviLix.PSG.Runtime.AudioMixerSystem
         private readonly Group _music = new() { Parameter = "MusicVolume" };
         private readonly Group _sfx = new() { Parameter = "SfxVolume" };
 
+        private readonly Group[] _groups;
+
         public AudioMixerService(AudioMixer mixer)
         {
             _mixer = mixer;
+            _groups = new[] { _master, _music, _sfx };
         }
 
         public bool IsInitialized { get; private set; }
@@ -42,7 +45,7 @@ namespace CyviLix.PSG.Runtime.AudioMixerSystem
 
         public UniTask Load()
         {
-            foreach (var group in new[] { _master, _music, _sfx })
+            foreach (var group in _groups)
             {
                 group.Volume = PlayerPrefs.GetFloat(group.Parameter, 1f);
                 group.Muted = PlayerPrefs.GetInt(group.Parameter + "Muted") == 1;
@@ -54,7 +57,7 @@ namespace CyviLix.PSG.Runtime.AudioMixerSystem
 
         public void SaveAudioSettings()
         {
-            foreach (var group in new[] { _master, _music, _sfx })
+            foreach (var group in _groups)
             {
                 PlayerPrefs.SetFloat(group.Parameter, group.Volume);
                 PlayerPrefs.SetInt(group.Parameter + "Muted", group.Muted ? 1 : 0);
