@@ -57,8 +57,10 @@ public class SaveManager : IDisposable
             {
                 string name = reader.Value.ToString();
                 // Only the first savable of the matching class gets the data. Unknown names are
-                // skipped, and the reader just moves on through their contents.
-                _savables.FirstOrDefault(s => s.GetType().Name == name)?.Load(reader);
+                // skipped with their contents.
+                var savable = _savables.FirstOrDefault(s => s.GetType().Name == name);
+                if (savable != null) savable.Load(reader);
+                else reader.Skip();
             }
         }
     }

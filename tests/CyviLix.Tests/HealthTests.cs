@@ -1,5 +1,6 @@
 using CyviLix.PSG.Runtime.Health.Components;
 using CyviLix.PSG.Runtime.Pickables;
+using MoreMountains.Tools;
 using MoreMountains.TopDownEngine;
 using UnityEngine;
 using Xunit;
@@ -73,6 +74,12 @@ namespace CyviLix.Tests
             Assert.Equal((30f, 100f), Segments(health));
         }
 
+        private class DamageTaken : MMEventListener<MMDamageTakenEvent>
+        {
+            public int Count;
+            public void OnMMEvent(MMDamageTakenEvent taken) => Count++;
+        }
+
         [Fact]
         public void WithAMasterHealthDamageGoesToTheMasterWhichDiesAtZero()
         {
@@ -80,8 +87,12 @@ namespace CyviLix.Tests
             var master = new GameObject("Master").AddComponent<PlainHealth>();
             master.MaximumHealth = master.CurrentHealth = 40f;
             health.MasterHealth = master;
+            var taken = new DamageTaken();
+            taken.MMEventStartListening();
 
             Hit(health, 30f);
+            taken.MMEventStopListening();
+            Assert.Equal(1, taken.Count);
             Assert.Equal(10f, master.CurrentHealth);
             Assert.Equal((50f, 100f), Segments(health));
             health.ReceiveHealth("health", 5f, null);

@@ -134,14 +134,15 @@ namespace CyviLix.PSG.Runtime.Health.Components
             {
                 var currentHealth = MasterHealth.CurrentHealth;
                 MasterHealth.SetHealth(MasterHealth.CurrentHealth - damage);
-                MMDamageTakenEvent.Trigger(this, instigator, CurrentHealth, damage, currentHealth, typedDamages);
+                MMDamageTakenEvent.Trigger(this, instigator, MasterHealth.CurrentHealth, damage, currentHealth, typedDamages);
             }
             else
             {
+                var previousHealth = CurrentHealth;
                 DamageHealthSegments(damage, instigator, flickerDuration, invincibilityDuration, damageDirection, typedDamages);
+                MMDamageTakenEvent.Trigger(this, instigator, CurrentHealth, damage, previousHealth, typedDamages);
             }
             
-            MMDamageTakenEvent.Trigger(this, instigator, CurrentHealth, damage, CurrentHealth, typedDamages);
             LastDamage = damage;
             LastDamageDirection = damageDirection;
 

@@ -31,6 +31,8 @@ namespace CyviLix.PSG.Runtime.Stats.Components
             _health = gameObject.MMFGetComponentNoAlloc<MoreMountains.TopDownEngine.Health>();
             _multiHealth = gameObject.MMFGetComponentNoAlloc<MultiHealth>();
 
+            CharacterStatsRuntime.OnHealthChanged -= UpdateHealth;
+            CharacterStatsRuntime.OnStatsChanged -= UpdateStats;
             CharacterStatsRuntime.OnHealthChanged += UpdateHealth;
             CharacterStatsRuntime.OnStatsChanged += UpdateStats;
 
