@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CyviLix.Audio.Data.SO;
 using CyviLix.PSG.Runtime.AudioMixerSystem;
 using CyviLix.PSG.Runtime.AudioPlayerSystem;
-using CyviLix.PSG.Runtime.Bootstrap;
 using UnityEngine;
 using UnityEngine.Audio;
 using VContainer;
@@ -22,13 +21,6 @@ namespace CyviLix.Tests
                 new() { type = UISoundType.Pop, volume = 0.1f }
             }),
             ("_music", new List<AudioLibrary.MusicEntry> { new() { type = MusicType.Core, clip = First, volume = 0.4f } }));
-
-        private static IObjectResolver Boot()
-        {
-            var boot = GameWorld.Start();
-            Run(1f);
-            return boot.GetComponent<BootstrapScope>().Container;
-        }
 
         private static float Db(AudioMixer mixer, string parameter)
         {

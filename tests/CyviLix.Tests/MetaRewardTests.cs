@@ -1,4 +1,3 @@
-using CyviLix.PSG.Runtime.Bootstrap;
 using CyviLix.PSG.Runtime.Core.DTO;
 using CyviLix.PSG.Runtime.Meta.SessionRewards.DTO;
 using CyviLix.PSG.Runtime.Meta.Systems.Gold;
@@ -11,13 +10,6 @@ namespace CyviLix.Tests
 {
     public class MetaRewardTests : World
     {
-        private static IObjectResolver Boot()
-        {
-            var boot = GameWorld.Start();
-            Run(1f);
-            return boot.GetComponent<BootstrapScope>().Container;
-        }
-
         [Fact]
         public void CompletedRunAddsGoldAndMetaExpWithLevelUps()
         {
