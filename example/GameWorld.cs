@@ -15,7 +15,6 @@ using CyviLix.PSG.Runtime.Meta;
 using CyviLix.PSG.Runtime.Spawners;
 using CyviLix.PSG.Runtime.Stats.Components;
 using CyviLix.PSG.Runtime.UI;
-using F;
 using MoreMountains.Tools;
 using MoreMountains.TopDownEngine;
 using TMPro;

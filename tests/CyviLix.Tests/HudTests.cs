@@ -1,6 +1,6 @@
 using System;
 using AnimatedUI;
-using F;
+using CyviLix.PSG.Runtime.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -5,7 +5,7 @@ using Cysharp.Threading.Tasks;
 using MoreMountains.TopDownEngine;
 using CyviLix.PSG.Runtime.Core.SessionController;
 using CyviLix.PSG.Runtime.Utilities;
-using F;
+using CyviLix.PSG.Runtime.UI;
 
 namespace CyviLix.PSG.Runtime.Core
 {

@@ -1,5 +1,4 @@
 using CyviLix.PSG.Runtime.UI;
-using F;
 using MoreMountains.TopDownEngine;
 using UnityEngine;
 using VContainer;

@@ -2,7 +2,7 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 
-namespace F
+namespace CyviLix.PSG.Runtime.UI
 {
   public class TimerView : MonoBehaviour
   {

@@ -4,7 +4,7 @@ using MoreMountains.TopDownEngine;
 using UnityEngine;
 using VContainer;
 
-namespace F
+namespace CyviLix.PSG.Runtime.UI
 {
   public class EndSessionView : MonoBehaviour
   {

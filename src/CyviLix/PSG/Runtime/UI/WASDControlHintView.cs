@@ -1,7 +1,7 @@
 using AnimatedUI;
 using UnityEngine;
 
-namespace F
+namespace CyviLix.PSG.Runtime.UI
 {
   public class WASDControlHintView : MonoBehaviour
   {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace F
+namespace CyviLix.PSG.Runtime.UI
 {
   public class MusicScrollbar : MonoBehaviour
   {
