@@ -94,11 +94,9 @@ namespace CyviLix.PSG.Runtime.CharacterAbilities
         {
             // Draws the radius only while debugDrawRadius is on.
             if (!debugDrawRadius) return;
-                
-            var priorityRadius = _character.transform.position;
 
             Gizmos.color = new Color(1f, 1f, 0f, 0.15f);
-            Gizmos.DrawSphere(priorityRadius, magnetRadius);
+            Gizmos.DrawSphere(_character.transform.position, magnetRadius);
         }
     }
 }

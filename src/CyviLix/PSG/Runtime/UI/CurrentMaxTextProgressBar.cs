@@ -16,9 +16,9 @@ namespace CyviLix.PSG.Runtime.UI
         {
             // Computed before the fields are overwritten, so the text is rebuilt only when a value
             // changed.
-            var condition = !Mathf.Approximately(_currentValue, currentValue)
-                            || !Mathf.Approximately(_minValue, minValue)
-                            || !Mathf.Approximately(_maxValue, maxValue);
+            var valueChanged = !Mathf.Approximately(_currentValue, currentValue)
+                               || !Mathf.Approximately(_minValue, minValue)
+                               || !Mathf.Approximately(_maxValue, maxValue);
 
             _currentValue = currentValue;
             _minValue = minValue;
@@ -26,7 +26,7 @@ namespace CyviLix.PSG.Runtime.UI
 
             base.UpdateBar(currentValue, minValue, maxValue);
 
-            if (condition)
+            if (valueChanged)
                 UpdateText();
         }
 

@@ -111,8 +111,8 @@ namespace CyviLix.PSG.Runtime.Health.Components
         /// </summary>
         public virtual void UpdateHealthBar(string id, bool show)
         {
-            var empty = Array.Find(healthSegments, healthSegment => healthSegment.Id == id);
-            UpdateHealthBar(empty, show);
+            var segment = Array.Find(healthSegments, healthSegment => healthSegment.Id == id);
+            UpdateHealthBar(segment, show);
         }
         
         /// <summary>
@@ -132,9 +132,9 @@ namespace CyviLix.PSG.Runtime.Health.Components
             // if we have a master health, we pass it the damage
             if (MasterHealth != null)
             {
-                var currentHealth = MasterHealth.CurrentHealth;
+                var previousHealth = MasterHealth.CurrentHealth;
                 MasterHealth.SetHealth(MasterHealth.CurrentHealth - damage);
-                MMDamageTakenEvent.Trigger(this, instigator, MasterHealth.CurrentHealth, damage, currentHealth, typedDamages);
+                MMDamageTakenEvent.Trigger(this, instigator, MasterHealth.CurrentHealth, damage, previousHealth, typedDamages);
             }
             else
             {
