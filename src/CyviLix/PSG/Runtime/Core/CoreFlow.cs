@@ -11,12 +11,12 @@ namespace CyviLix.PSG.Runtime.Core
     public class CoreFlow : IStartable
     {
         private readonly LoadingService       _loadingService;
-        private readonly global::CyviLix.PSG.Runtime.Utilities.SceneManager _sceneManager;
+        private readonly SceneManager         _sceneManager;
         private readonly SpawnersByPlayerController _spawnersByPlayerController;
         private readonly LevelManager         _levelManager;
         
         public CoreFlow(LoadingService loadingService,
-            global::CyviLix.PSG.Runtime.Utilities.SceneManager sceneManager,
+            SceneManager sceneManager,
             SpawnersByPlayerController spawnersByPlayerController,
             LevelManager levelManager)
         {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MoreMountains.Feedbacks;
 using MoreMountains.TopDownEngine;
 
 namespace CyviLix.PSG.Runtime.Items
@@ -26,7 +27,7 @@ namespace CyviLix.PSG.Runtime.Items
         private void Awake()
         {
             // Optional: Cache Rigidbody if using physics movement
-            rigidbody = MoreMountains.Feedbacks.MMFeedbackStaticMethods.MMFGetComponentNoAlloc<Rigidbody>(gameObject);
+            rigidbody = gameObject.MMFGetComponentNoAlloc<Rigidbody>();
             // The first pull starts from the initial speed.
             currentSpeed = PullSpeed;
         }

@@ -11,7 +11,7 @@ using VContainer;
 namespace CyviLix.PSG.Runtime.Health.Components
 {
     // this class is Handle multi health system 
-    public class MultiHealth : global::MoreMountains.TopDownEngine.Health
+    public class MultiHealth : MoreMountains.TopDownEngine.Health
     {
         /// <summary>
         /// Health at or below this counts as empty, so tiny float leftovers from subtraction never
