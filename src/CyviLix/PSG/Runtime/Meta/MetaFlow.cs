@@ -13,8 +13,7 @@ namespace CyviLix.PSG.Runtime.Meta
 	public class MetaFlow : IStartable
 	{
 		/// <summary>
-		/// The loading service and the scene manager are stored but not used in the code shown
-		/// here.
+		/// The loading service and the scene manager are stored but not used.
 		/// </summary>
 		private readonly LoadingService        _loadingService;
 		private readonly SceneManager          _sceneManager;
